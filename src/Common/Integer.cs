@@ -1,0 +1,10 @@
+namespace FlappyFish
+{
+	public class Integer
+	{
+		public static string toString(int value )
+		{
+			return value.ToString();
+		}
+	}
+}
