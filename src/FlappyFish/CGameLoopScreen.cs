@@ -404,7 +404,7 @@ namespace FlappyFish
                 mainGame = mGame;
                 pos = new Vector2(posit.X, posit.Y);
                 startX = pos.X;
-                angle = mainGame.random.Next(360).toRadians();
+                angle = MathHelperExtensions.toRadians(mainGame.random.Next(360));
                 scale = 0.5f + (mainGame.random.Next(500) / 1000.0f);
                 speed = scale * 50;
             }

@@ -17,7 +17,6 @@ using System.Globalization;
 using DradeVia;
 
 using Microsoft.Phone.Tasks;
-using Microsoft.Phone.Notification;
 using SOMAWP7;
 
 namespace FlappyFish
