@@ -43,9 +43,8 @@ namespace FlappyFish
         }
 
         // the touch screen: the left mouse button is one finger, as MonoGame's Windows platform feeds it
-        private void addMouseTouch()
+        public void addMouseTouch(MouseState mouse)
         {
-            MouseState mouse = Mouse.GetState();
             bool down = (mouse.LeftButton == ButtonState.Pressed);
             if (down || mouseDown)
             {
@@ -61,7 +60,7 @@ namespace FlappyFish
 
         protected override void Update(GameTime gameTime)
         {
-            addMouseTouch();
+            addMouseTouch(Mouse.GetState());
             mainGame.previousBackKeyPressed = mainGame.currentBackKeyPressed;
             mainGame.currentBackKeyPressed = (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed) || Keyboard.GetState().IsKeyDown(Keys.Escape);
             mainGame.Update((float)gameTime.ElapsedGameTime.TotalSeconds);
