@@ -93,10 +93,8 @@ namespace FlappyFish.Tests
             using (CFlappyFishGame game = startGame())
             {
                 CGameLoopScreen gameLoop = game.mainGame.gameLoop;
-                FixedRandom random = new FixedRandom();
-                game.mainGame.random = random;
                 // gap from 35 to 115; the fish rests at the top: Flappy's box 32..57, Neon's 36..51
-                random.height = 75;
+                FixedRandom random = gapAt(game, 75);
                 tap(game, playButton);
                 playUntil(game, () => gameLoop.isDeath, 10);
                 Assert.True(gameLoop.isDeath);
@@ -128,9 +126,7 @@ namespace FlappyFish.Tests
             using (CFlappyFishGame game = startGame())
             {
                 CGameLoopScreen gameLoop = game.mainGame.gameLoop;
-                FixedRandom random = new FixedRandom();
-                game.mainGame.random = random;
-                random.height = 60;
+                FixedRandom random = gapAt(game, 60);
                 tap(game, playButton);
                 Assert.False(gameLoop.isDeath);
                 Assert.Equal(0, gameLoop.score);
@@ -170,14 +166,12 @@ namespace FlappyFish.Tests
             using (CFlappyFishGame game = startGame())
             {
                 CGameLoopScreen gameLoop = game.mainGame.gameLoop;
-                FixedRandom random = new FixedRandom();
-                game.mainGame.random = random;
-                random.height = 60;
+                gapAt(game, 60);
                 tap(game, playButton);
                 playUntil(game, () => gameLoop.score == 1, 10);
 
                 Thread.Sleep(300);
-                Microsoft.Xna.Framework.FrameworkDispatcher.Update();
+                FrameworkDispatcher.Update();
                 int sounds = playingSounds();
                 // the Back key down in the frame before; the start reads it as let go in this one
                 game.mainGame.currentBackKeyPressed = true;

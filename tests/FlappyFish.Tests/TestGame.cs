@@ -59,6 +59,15 @@ namespace FlappyFish.Tests
             return game;
         }
 
+        // the centre of the obstacles' gap from now on
+        public static FixedRandom gapAt(CFlappyFishGame game, int height)
+        {
+            FixedRandom random = new FixedRandom();
+            random.height = height;
+            game.mainGame.random = random;
+            return random;
+        }
+
         public static Vector2 onScreen(float nativeX, float nativeY)
         {
             return new Vector2((nativeX + GameActivity.scaledXOffset) * GameActivity.scaleFactor, (nativeY + GameActivity.scaledYOffset) * GameActivity.scaleFactor);
