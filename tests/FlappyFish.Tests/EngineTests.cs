@@ -98,7 +98,8 @@ namespace FlappyFish.Tests
                 Assert.Equal((int)game.mainGame.font.MeasureString("Hi").X, label.Width);
 
                 CLayoutObjXNA inner = root.getObjByName("inner");
-                Assert.Equal(new Point(5, 6), new Point(inner.Left, inner.Top));
+                Assert.Equal(new Point(45, 706), new Point(inner.Left, inner.Top));
+                Assert.Equal(3, inner.xspeed);
                 Assert.Same(inner, root.getObjByName("inc").childobj);
                 Assert.Null(root.getObjByName("missing"));
             }

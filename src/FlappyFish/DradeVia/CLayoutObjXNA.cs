@@ -340,6 +340,56 @@ namespace DradeVia
                 node.font = mainGame.Content.Load<SpriteFont>(fontName);
             }
 
+            String xspeed = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "xspeed");
+            if (xspeed.Length > 0)
+            {
+                node.xspeed = Float.parseFloat(xspeed);
+            }
+            String blending = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "blitting");
+            if (blending.Length > 0 && (string.Compare("Add", blending, StringComparison.OrdinalIgnoreCase) == 0))
+            {
+                node.blendState = BlendState.Additive;
+            }
+
+            node.rotation = MiscHelper.parseFloatOfNamedNodeMapItem(nodeRoot, "rotate");
+            if (node.rotation != 0)
+            {
+                node.rotation = MathHelper.ToRadians(node.rotation);
+            }
+
+            String alpha = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "alpha");
+            if (alpha.Length > 0)
+            {
+                node.alpha = Float.parseFloat(alpha) / 100;
+            }
+
+            String yspeec = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "yspeed");
+            if (yspeec.Length > 0)
+            {
+                node.yspeed = Float.parseFloat(yspeec);
+            }
+            String speedBoth = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "speed");
+            if (speedBoth.Length > 0)
+            {
+                node.xspeed = Float.parseFloat(speedBoth);
+                node.yspeed = node.xspeed;
+            }
+            float scrX = 0;
+            float scrY = 0;
+            String pagexStr = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "pagex");
+            if (pagexStr.Length > 0)
+            {
+                scrX = Float.parseFloat(pagexStr) * 2048 * node.xspeed;
+            }
+            String pageyStr = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "pagey");
+            if (pageyStr.Length > 0)
+            {
+                scrY = Float.parseFloat(pageyStr) * 2048 * node.yspeed;
+            }
+
+            node.pos.Y = node.Top = (int)(MiscHelper.parseIntegerOfNodeAttribute(nodeRoot, "top") + y + scrY);
+            node.pos.X = node.Left = (int)(MiscHelper.parseIntegerOfNodeAttribute(nodeRoot, "left") + x + scrX);
+
             switch (nodeName)
             {
                 case "image":
@@ -392,56 +442,6 @@ namespace DradeVia
                     }
                     break;
             }
-
-            String xspeed = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "xspeed");
-            if (xspeed.Length > 0)
-            {
-                node.xspeed = Float.parseFloat(xspeed);
-            }
-            String blending = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "blitting");
-            if (blending.Length > 0 && (string.Compare("Add", blending, StringComparison.OrdinalIgnoreCase) == 0))
-            {
-                node.blendState = BlendState.Additive;
-            }
-
-            node.rotation = MiscHelper.parseFloatOfNamedNodeMapItem(nodeRoot, "rotate");
-            if (node.rotation != 0)
-            {
-                node.rotation = MathHelper.ToRadians(node.rotation);
-            }
-
-            String alpha = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "alpha");
-            if (alpha.Length > 0)
-            {
-                node.alpha = Float.parseFloat(alpha) / 100;
-            }
-
-            String yspeec = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "yspeed");
-            if (yspeec.Length > 0)
-            {
-                node.yspeed = Float.parseFloat(yspeec);
-            }
-            String speedBoth = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "speed");
-            if (speedBoth.Length > 0)
-            {
-                node.xspeed = Float.parseFloat(speedBoth);
-                node.yspeed = node.xspeed;
-            }
-            float scrX = 0;
-            float scrY = 0;
-            String pagexStr = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "pagex");
-            if (pagexStr.Length > 0)
-            {
-                scrX = Float.parseFloat(pagexStr) * 2048 * node.xspeed;
-            }
-            String pageyStr = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "pagey");
-            if (pageyStr.Length > 0)
-            {
-                scrY = Float.parseFloat(pageyStr) * 2048 * node.yspeed;
-            }
-
-            node.pos.Y = node.Top = (int)(MiscHelper.parseIntegerOfNodeAttribute(nodeRoot, "top") + y + scrY);
-            node.pos.X = node.Left = (int)(MiscHelper.parseIntegerOfNodeAttribute(nodeRoot, "left") + x + scrX);
 
             String textStr = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "text");
             if (textStr.Length > 0)
