@@ -12,5 +12,6 @@ namespace DradeVia
         void dispose(CLayoutObjXNA node);
         void onDrawElement(CLayoutObjXNA node, Color defaultSceneColor);
         void onInitElement(CLayoutObjXNA node);
+        void onUpdateElement(CLayoutObjXNA node, float time);
     }
 }

@@ -20,6 +20,7 @@ namespace FlappyFish.Tests
             public int inits;
             public int draws;
             public int disposes;
+            public int updates;
 
             public CLayoutObjXNA getNewInstance(GameActivity mGame)
             {
@@ -44,6 +45,11 @@ namespace FlappyFish.Tests
             public void onInitElement(CLayoutObjXNA node)
             {
                 inits++;
+            }
+
+            public void onUpdateElement(CLayoutObjXNA node, float time)
+            {
+                updates++;
             }
         }
 
@@ -101,6 +107,8 @@ namespace FlappyFish.Tests
                 Assert.Equal(new Point(45, 706), new Point(inner.Left, inner.Top));
                 Assert.Equal(3, inner.xspeed);
                 Assert.Same(inner, root.getObjByName("inc").childobj);
+                Assert.Same(root.getObjByName("inc"), inner.parentobj);
+                Assert.Same(root, root.getObjByName("inc").parentobj);
                 Assert.Null(root.getObjByName("missing"));
             }
         }
@@ -171,6 +179,7 @@ namespace FlappyFish.Tests
                 Assert.Equal(Color.Black, pixel(shot, hidden));
 
                 root.updateAll(0.1f);
+                Assert.Equal(new[] { 1, 0 }, new[] { listener.updates, listener.disposes });
                 Assert.Equal(new Color(0xFF, 0xA0, 0x40), pixel(drawn(game, () => root.drawAll(Color.White)), fish));
 
                 shot = drawn(game, () => root.getObjByName("play").draw(Color.White));
@@ -219,26 +228,36 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E2_Anim_KeyframesLoopOrStopBeforeTheLast()
+        public void E2_Anim_KeyframesLoopOrHoldTheLast_ACopyStartsAtTheFirst()
         {
             using (CFlappyFishGame game = create())
             {
                 Texture2D[] tex = frames(game);
-                float[][] keyframes = { new float[] { 0, 0.1f }, new float[] { 1, 0.2f }, new float[] { 0, 0 } };
+                float[][] keyframes = { new float[] { 0, 0.1f }, new float[] { 1, 0.2f } };
                 CAnimObject looping = new CAnimObject(game.mainGame);
-                looping.init(keyframes, 3, tex, true);
+                looping.init(keyframes, 2, tex, true);
                 CAnimObject once = new CAnimObject(game.mainGame);
-                once.init(keyframes, 3, tex, false);
+                once.init(keyframes, 2, tex, false);
                 foreach (CAnimObject anim in new[] { looping, once })
                 {
                     Assert.Same(tex[0], anim.getTexture());
                     anim.update(0.1f);
                     Assert.Same(tex[1], anim.getTexture());
+                    Assert.False(anim.isEnd());
                     anim.update(0.2f);
                     Assert.True(anim.isEnd());
                 }
                 Assert.Same(tex[0], looping.getTexture());
                 Assert.Same(tex[1], once.getTexture());
+
+                CAnimObject single = new CAnimObject(game.mainGame);
+                single.init(new[] { new float[] { 1, 0.1f } }, 1, tex, false);
+                CAnimObject copy = new CAnimObject(single, game.mainGame);
+                single.update(0.1f);
+                Assert.True(single.isEnd());
+                Assert.Same(tex[1], copy.getTexture());
+                copy.update(0.1f);
+                Assert.True(copy.isEnd());
             }
         }
 
@@ -305,9 +324,11 @@ namespace FlappyFish.Tests
             Assert.False(square.Intersects(new Vector2(10, 5)));
             Assert.False(square.Intersects(new Vector2(5, 10)));
 
-            // a rectangle hits by its corners only
+            // a rectangle hits by a corner, around the polygon or across it, not on an edge's line beyond it
             Assert.True(square.Intersects(new Rectangle(-5, -5, 8, 8)));
-            Assert.False(square.Intersects(new Rectangle(-5, -5, 30, 30)));
+            Assert.True(square.Intersects(new Rectangle(-5, -5, 30, 30)));
+            Assert.True(square.Intersects(new Rectangle(4, -5, 2, 30)));
+            Assert.False(square.Intersects(new Rectangle(15, -1, 5, 2)));
 
             CVertices2D rotated = new CVertices2D(2);
             square.copyVerticesTo(rotated);
@@ -367,6 +388,9 @@ namespace FlappyFish.Tests
                 Assert.True(GameActivity.convertToComma);
                 Assert.Equal(1.5f, Float.parseFloat("1.5"));
                 Assert.Equal("1,5", Float.toString(1.5f));
+                XElement rotated = XElement.Parse("<image rotate=\"22.5\" />");
+                Assert.Equal(22.5f, MiscHelper.parseFloatOfNamedNodeMapItem(rotated, "rotate"));
+                Assert.Equal(22.5f, MiscHelper.parseFloatOfElementAttribute(rotated, "rotate"));
             }
             finally
             {

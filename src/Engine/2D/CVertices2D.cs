@@ -92,6 +92,13 @@ namespace DradeVia{public class CVertices2D
 		    tmpVector.X = rect.X;
 		    tmpVector.Y = rect.Y+rect.Height;
 		    if(this.Intersects(tmpVector)) return true;		
+		    // an edge of the polygon that starts in the rectangle or runs through it
+		    BoundingBox box = new BoundingBox(new Vector3(rect.X, rect.Y, 0), new Vector3(rect.X+rect.Width, rect.Y+rect.Height, 0));
+		    for (int i = 0, j = this.count-1; i < count; j = i++)
+		    {
+			    float? hit = new Ray(new Vector3(vert[j], 0), new Vector3(vert[i]-vert[j], 0)).Intersects(box);
+			    if(hit != null && hit <= 1) return true;
+		    }
 		    return(false);
 		
 	    }

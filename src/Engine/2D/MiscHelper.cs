@@ -197,7 +197,7 @@ namespace DradeVia
                 string _v = getAttribute(attribs, name);
                 if (_v.Length > 0)
                 {
-                    return ((float)Convert.ToDouble(_v));
+                    return ((float)Convert.ToDouble(_v, System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
             catch
@@ -236,7 +236,7 @@ namespace DradeVia
             {
                 string _v=getAttribute(el, attrib);
                 if (_v.Length > 0)
-                    return ((float)Convert.ToDouble(_v));
+                    return ((float)Convert.ToDouble(_v, System.Globalization.CultureInfo.InvariantCulture));
             }
             catch
             {

@@ -438,7 +438,7 @@ namespace DradeVia
                             node.childobj = new CLayoutObjXNA(this.mainGame);
                         }
                         node.childobj.load(includeFile, node.Left, node.Top, node.xspeed, node.yspeed);
-                        node.parentobj = node;
+                        node.childobj.parentobj = node;
                     }
                     break;
             }
@@ -1050,7 +1050,7 @@ namespace DradeVia
             }
             if (listener != null)
             {
-                listener.dispose(this);
+                listener.onUpdateElement(this, time);
             }
             if (nextobj != null)
             {

@@ -42,6 +42,9 @@ namespace DradeVia
             blend = anim.blend;
             isBlend = anim.isBlend;
             mainGame = mGame;
+            keyframe = anim.keyframe;
+            keyFrameCount = anim.keyFrameCount;
+            reset();
         }
 
         public CAnimObject(GameActivity mGame)
@@ -246,7 +249,7 @@ namespace DradeVia
                 if (currentKeyFrameTime <= 0)
                 {
                     currentKeyFrame++;
-                    if (currentKeyFrame == keyFrameCount-1)
+                    if (currentKeyFrame == keyFrameCount)
                     {
                         currentKeyFrame = loop == -1 ? 0 : currentKeyFrame - 1;
                         bIsEnd = true;
