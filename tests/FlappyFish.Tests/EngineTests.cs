@@ -73,7 +73,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E1_Layout_LoadParsesEachAttributeKindAndTellsTheListener()
+        public void Layout_LoadParsesEachAttributeKindAndTellsTheListener()
         {
             using (CFlappyFishGame game = create())
             {
@@ -114,7 +114,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E1_Layout_HitTestsOffsetsByLayerSpeedAlphaEditingAndDispose()
+        public void Layout_HitTestsOffsetsByLayerSpeedAlphaEditingAndDispose()
         {
             using (CFlappyFishGame game = create())
             {
@@ -162,7 +162,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E1_Layout_DrawAllDrawsVisibleNodes_DrawOnlyItsOwn_UpdateAllAnimates()
+        public void Layout_DrawAllDrawsVisibleNodes_DrawOnlyItsOwn_UpdateAllAnimates()
         {
             using (CFlappyFishGame game = create())
             {
@@ -194,7 +194,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E2_Anim_FramesAtFpsLoopNTimesThenEndOnTheLastFrame()
+        public void Anim_FramesAtFpsLoopNTimesThenEndOnTheLastFrame()
         {
             using (CFlappyFishGame game = create())
             {
@@ -228,7 +228,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E2_Anim_KeyframesLoopOrHoldTheLast_ACopyStartsAtTheFirst()
+        public void Anim_KeyframesLoopOrHoldTheLast_ACopyStartsAtTheFirst()
         {
             using (CFlappyFishGame game = create())
             {
@@ -262,7 +262,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E2_Anim_StopPauseResetFpsFramePosAndCopy()
+        public void Anim_StopPauseResetFpsFramePosAndCopy()
         {
             using (CFlappyFishGame game = create())
             {
@@ -293,7 +293,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E2_Anim_InitLoadsTheFilesListOrFrameOneAlone()
+        public void Anim_InitLoadsTheFilesListOrFrameOneAlone()
         {
             using (CFlappyFishGame game = create())
             {
@@ -310,7 +310,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E3_Polygon_PointInside_LeftAndTopEdgesIn_RightAndBottomOut()
+        public void Polygon_PointInside_LeftAndTopEdgesIn_RightAndBottomOut()
         {
             CVertices2D square = new CVertices2D(4);
             square.setPos(0, 0, 0);
@@ -343,7 +343,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E4_MathAndColours()
+        public void MathAndColours()
         {
             Assert.True(MathHelperExtensions.collision2D(0, 0, 10, 10, 10, 10, 5, 5));
             Assert.False(MathHelperExtensions.collision2D(0, 0, 10, 10, 10.5f, 0, 5, 5));
@@ -374,7 +374,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E4_Values_PrintAndParse_FloatInACommaCulture()
+        public void Values_PrintAndParse_FloatInACommaCulture()
         {
             Assert.Equal("42", DradeVia.Integer.toString(42));
             Assert.Equal("42", FlappyFish.Integer.toString(42));
@@ -401,7 +401,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E5_Input_TouchAndMouseMapScreenToGamePoints()
+        public void Input_TouchAndMouseMapScreenToGamePoints()
         {
             new GameActivity(null);
             TouchCollection touches = new TouchCollection(new[] { new TouchLocation(0, TouchLocationState.Moved, new Vector2(190, 400)) });
@@ -418,7 +418,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E5_Input_TouchPositionDragDeltaAndBackKey()
+        public void Input_TouchPositionDragDeltaAndBackKey()
         {
             using (CFlappyFishGame game = startGame())
             {
@@ -441,7 +441,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E6_ScreenFitting_ViewPortMathAndBeginDrawsThroughIt()
+        public void ScreenFitting_ViewPortMathAndBeginDrawsThroughIt()
         {
             using (CFlappyFishGame game = create())
             {
@@ -482,7 +482,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E7_SoundPlaysUnlessNoSound_SpriteFontLoads()
+        public void SoundPlaysUnlessNoSound_SpriteFontLoads()
         {
             using (CFlappyFishGame game = create())
             {
@@ -502,7 +502,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void E8_MessageBox_ShowsTheTextAndReturnsThePressedButton()
+        public void MessageBox_ShowsTheTextAndReturnsThePressedButton()
         {
             GameActivity.MessagePromptResult result = GameActivity.MessagePromptResult.None;
             string said = output(() => result = GameActivity.Show("Text", "Caption", "Yes", "No"));

@@ -14,7 +14,7 @@ namespace FlappyFish.Tests
         private static readonly Vector2 skyOnMenu = onScreen(30, 80);
 
         [Fact]
-        public void J1_Start_SplashThenGameDataFiveFramesLaterThenMenu()
+        public void Start_SplashThenGameDataFiveFramesLaterThenMenu()
         {
             using (CFlappyFishGame game = create())
             {
@@ -39,7 +39,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void J2_Menu_ShowsLogoScoresButtonsAndBothFish()
+        public void Menu_ShowsLogoScoresButtonsAndBothFish()
         {
             using (CFlappyFishGame game = startGame())
             {
@@ -63,7 +63,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void J3_ChooseFish_NeonWithTapSound_DivesAndRisesAtItsOwnSpeeds()
+        public void ChooseFish_NeonWithTapSound_DivesAndRisesAtItsOwnSpeeds()
         {
             using (CFlappyFishGame game = startGame())
             {
@@ -88,7 +88,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void Rule_Collisions_EachFishHitsWithItsOwnBox_PassedPairsScore()
+        public void Collisions_EachFishHitsWithItsOwnBox_PassedPairsScore()
         {
             using (CFlappyFishGame game = startGame())
             {
@@ -120,7 +120,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void J4_PlayRound_BubbleAndTap_PairsCount_HitEndsSavesAndFadesMenuIn()
+        public void PlayRound_BubbleAndTap_PairsCount_HitEndsSavesAndFadesMenuIn()
         {
             deleteFile("highscore");
             using (CFlappyFishGame game = startGame())
@@ -160,7 +160,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void J5_Back_EndsTheRoundAndSavesWithoutHitSound()
+        public void Back_EndsTheRoundAndSavesWithoutHitSound()
         {
             deleteFile("highscore");
             using (CFlappyFishGame game = startGame())
@@ -184,7 +184,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void J6_ScoresLast_MissingFileIsZero_LowerKeepsHighscore_RestartShowsThem()
+        public void ScoresLast_MissingFileIsZero_LowerKeepsHighscore_RestartShowsThem()
         {
             deleteFile("highscore");
             using (CFlappyFishGame game = startGame())
@@ -208,7 +208,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void J7_RatePrompt_OnTheStartAfterFiveCountedOnes_ThenNeverAgain()
+        public void RatePrompt_OnTheStartAfterFiveCountedOnes_ThenNeverAgain()
         {
             deleteFile("sState");
             using (CFlappyFishGame game = startGame())
@@ -235,7 +235,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void J8_MoreAndFacebook_OpenTheMarketplaceSearchAndTheBrowser()
+        public void MoreAndFacebook_OpenTheMarketplaceSearchAndTheBrowser()
         {
             using (CFlappyFishGame game = startGame())
             {
@@ -245,7 +245,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void J9_AdBanner_DrawnOnTop_TapOpensItsLink_HideAndShowSwitchIt()
+        public void AdBanner_DrawnOnTop_TapOpensItsLink_HideAndShowSwitchIt()
         {
             Vector2 ad = new Vector2(240, 40);
             using (CFlappyFishGame game = startGame())
@@ -265,7 +265,7 @@ namespace FlappyFish.Tests
         }
 
         [Fact]
-        public void J10_Fade_PreviousScreenFadesOutOverTheNewOne()
+        public void Fade_PreviousScreenFadesOutOverTheNewOne()
         {
             using (CFlappyFishGame game = create())
             {
