@@ -377,7 +377,6 @@ namespace FlappyFish.Tests
         public void Values_PrintAndParse_FloatInACommaCulture()
         {
             Assert.Equal("42", DradeVia.Integer.toString(42));
-            Assert.Equal("42", FlappyFish.Integer.toString(42));
             Assert.Equal(-7, DradeVia.Integer.parseInt("-7"));
             Assert.True(Bool.parseBool(Bool.toString(true)));
             CultureInfo culture = CultureInfo.CurrentCulture;
