@@ -32,8 +32,7 @@ namespace DradeVia
       result.Y -= FlappyFish.GameActivity.scaledYOffset;
       result.X -= FlappyFish.GameActivity.scaledXOffset;
       
-      Vector2 resultV2 = new Vector2( result.X, result.Y );
-      return resultV2;
+      return new Vector2( result.X, result.Y );
     }
   }
 }

@@ -147,8 +147,7 @@ namespace DradeVia
         public static XNode loadDoc(XDoc doc)
         {
             // first elements
-            System.Xml.Linq.XNode node = doc.doc.FirstNode;
-            return (node);
+            return (doc.doc.FirstNode);
         }
 
 
@@ -211,16 +210,10 @@ namespace DradeVia
             // Name
             try
             {
-                try
+                string _v = getAttribute(attribs, name);
+                if (_v.Length > 0)
                 {
-                    string _v = getAttribute(attribs, name);
-                    if (_v.Length > 0)
-                    {
-                        return (Convert.ToBoolean(_v));
-                    }
-                }
-                catch
-                {
+                    return (Convert.ToBoolean(_v));
                 }
             }
             catch
@@ -289,8 +282,7 @@ namespace DradeVia
         {
             try
             {
-                string _v = getAttribute(el, attrib);
-                return(_v);
+                return(getAttribute(el, attrib));
             }
             catch
             {

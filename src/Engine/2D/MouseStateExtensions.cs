@@ -9,12 +9,11 @@ namespace DradeVia{
 		
 		public static Vector2 Position(this MouseState mouseState, int stub)
 		{
-			Vector3 v = new Vector3((float)mouseState.X, (float)mouseState.Y, 0);
+			Vector3 v = new Vector3(mouseState.X, mouseState.Y, 0);
 			v = v * (1f / FlappyFish.GameActivity.scaleFactor);
 			v.Y -= FlappyFish.GameActivity.scaledYOffset;
 			v.X -= FlappyFish.GameActivity.scaledXOffset;
-			Vector2 pos = new Vector2(v.X, v.Y);
-			return (pos);
+			return (new Vector2(v.X, v.Y));
 		}
 	}
 }

@@ -190,8 +190,8 @@ public class GameActivity
   
   public void calcNewViewPort()
   {
-    scaleFactor = (float)viewPortHeight / (float)nativeHeight;
-    float nativeRatio = (float)nativeWidth / (float)nativeHeight;
+    scaleFactor = (float)viewPortHeight / nativeHeight;
+    float nativeRatio = (float)nativeWidth / nativeHeight;
     
     xOffset = ( viewPortWidth - viewPortHeight * nativeRatio ) / 2.0f;
     
@@ -506,9 +506,9 @@ public class GameActivity
           }
         }
 
-        catch (IsolatedStorageException ex)
+        catch (IsolatedStorageException)
         {
-          string Segfault = ex.Message; // Code to handle a failed open.
+          // Code to handle a failed open.
         }
       }
     
@@ -517,16 +517,13 @@ public class GameActivity
         if( ( somaAd.Status == "success" ) && ( somaAd.ImageOK ) && ( currentToucheState.AnyTouch() == false ) && ( previouseToucheState.AnyTouch() == true )  )
         {
           
-          float adSpriteXPos = somaAdPosition.X;
-          float adSpriteYPos = somaAdPosition.Y;
-          
-          if( currentToucheState[0].Position.X >= adSpriteXPos )
+          if( currentToucheState[0].Position.X >= somaAdPosition.X )
           {
-            if ( currentToucheState[0].Position.X < adSpriteXPos + somaAdSize.X ) 
+            if ( currentToucheState[0].Position.X < somaAdPosition.X + somaAdSize.X ) 
             {
-              if ( currentToucheState[0].Position.Y >= adSpriteYPos )
+              if ( currentToucheState[0].Position.Y >= somaAdPosition.Y )
               {
-                if ( currentToucheState[0].Position.Y < somaAdSize.Y + adSpriteYPos )
+                if ( currentToucheState[0].Position.Y < somaAdSize.Y + somaAdPosition.Y )
                 {
                   try
                   {
@@ -652,13 +649,11 @@ public class GameActivity
 		
 		if( ( bshowAd == true ) && ( bshowSmaato == true ) && ( textureSomaAd != null ) )
 		{
-			float xposOrg = somaAdPosition.X;
-		  float yposOrg = somaAdPosition.Y;
 		  
 		  spriteBatch.Begin();
       
       
-      spriteBatch.Draw( textureSomaAd, new Rectangle( (int)xposOrg, (int)yposOrg, (int)somaAdSize.X  , (int)somaAdSize.Y ), Color.White );
+      spriteBatch.Draw( textureSomaAd, new Rectangle( (int)somaAdPosition.X, (int)somaAdPosition.Y, (int)somaAdSize.X  , (int)somaAdSize.Y ), Color.White );
       spriteBatch.End();
 		  
 		}

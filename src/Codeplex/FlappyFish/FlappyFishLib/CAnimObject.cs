@@ -100,7 +100,7 @@ namespace DradeVia
             }
             count = cnt;
             frameTime = 1.0f / fps;
-            animTime = (float)((double)frameTime * (double)count);
+            animTime = (float)(frameTime * count);
             this.loop = loop;
             currentloop = 0;
         }
