@@ -363,10 +363,10 @@ namespace DradeVia
                 node.alpha = Float.parseFloat(alpha) / 100;
             }
 
-            String yspeec = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "yspeed");
-            if (yspeec.Length > 0)
+            String yspeed = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "yspeed");
+            if (yspeed.Length > 0)
             {
-                node.yspeed = Float.parseFloat(yspeec);
+                node.yspeed = Float.parseFloat(yspeed);
             }
             String speedBoth = MiscHelper.parseStringOfNamedNodeMapItem(nodeRoot, "speed");
             if (speedBoth.Length > 0)
